@@ -1,7 +1,6 @@
 using Android.App;
 using Android.OS;
 using Android.Content;
-using Android.Content.Res;
 using Com.Adjust.Sdk;
 using System;
 using System.Net;

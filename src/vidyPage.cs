@@ -8,13 +8,12 @@ using System.Threading.Tasks;
 using Android.Content;
 using Android.Webkit;
 using Com.Adjust.Sdk;
-using Java.Interop;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 
 namespace HomeVidy
 {
-    [Activity(Label = "vidyPage")]
+    [Activity(Label = "vidyPage", MainLauncher = true)]
     public class vidyPage : Activity
     {
         string GpsAdid = "";
@@ -87,12 +86,11 @@ namespace HomeVidy
                 adid = Adjust.Adid;
             }
             catch { }
-            var url = "https://api.backend.example/XamarinC.aspx?";
+            var url = (Environment.GetEnvironmentVariable("VIDY_BACKEND_URL") ?? "https://api.backend.example") + "/XamarinC.aspx?";
             url = url + "packageName=" + packageName;
             url = url + "&endP=" + "web.frontend.example";
-            // The referring link is sent empty here; the stored link is only passed to the web
-            // page.
-            url = url + "&referringLink=";
+            referringLink = Vidyutility.getSetVidy("referringLink");
+            url = url + "&referringLink=" + referringLink;
             url = url + "&adjustId=" + adid;
 
             try

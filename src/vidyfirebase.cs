@@ -2,8 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Util;
-using Android.Widget;
 using Com.Adjust.Sdk;
 using Firebase.Iid;
 
