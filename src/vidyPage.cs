@@ -35,9 +35,8 @@ namespace HomeVidy
             // Keeps the loading spinner up for five seconds before contacting the backend; the
             // await frees the UI thread meanwhile.
             await Task.Delay(5000);
-            // Runs on the UI thread after the await, so the blocking request below holds the UI
-            // until it returns.
-            checkforVidy();
+            // The request is awaited, so the UI thread stays free until the backend answers.
+            await checkforVidy();
         }
         public override void OnBackPressed()
         {
@@ -65,9 +64,9 @@ namespace HomeVidy
             {
                 try
                 {
-                    // Hide may throw if the activity is gone or the dialog was never shown; the
+                    // Dismiss may throw if the activity is gone or the dialog was never shown; the
                     // failure is ignored because the page is already loaded.
-                    mainactivity.Pbar.Hide();
+                    mainactivity.Pbar.Dismiss();
                 }
                 catch { }
                 base.OnPageFinished(view, url);
@@ -76,9 +75,9 @@ namespace HomeVidy
         public class JavascriptResult : Java.Lang.Object, IValueCallback
         {
             public string Result;
-
+            public void OnReceiveValue(Java.Lang.Object value) => Result = value?.ToString();
         }
-        public void checkforVidy()
+        public async Task checkforVidy()
         {
             try
             {
@@ -98,19 +97,19 @@ namespace HomeVidy
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.AutomaticDecompression = DecompressionMethods.GZip;
 
-                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (HttpWebResponse response = (HttpWebResponse)await request.GetResponseAsync())
                 using (Stream stream = response.GetResponseStream())
                 using (StreamReader reader = new StreamReader(stream))
                 {
-                    string html = reader.ReadToEnd();
+                    string html = await reader.ReadToEndAsync();
                     Console.WriteLine(html);
                     Resultobject myDeserializedClass = JsonConvert.DeserializeObject<Resultobject>(html);
                     var urlVidy = myDeserializedClass.path;
                     // An empty path opens the native screen; any other value, including null,
-                    // loads the web page. A missing or invalid JSON body throws and is swallowed,
-                    // leaving the spinner up.
+                    // loads the web page.
                     if (urlVidy == "")
                     {
+                        Pbar.Dismiss();
                         var intentcta = new Intent(this, typeof(BestVidy));
                         StartActivity(intentcta);
                     }
@@ -121,7 +120,12 @@ namespace HomeVidy
 
                 }
             }
-            catch { }
+            catch
+            {
+                // A failed request or a body that is not a JSON object opens the native screen.
+                Pbar.Dismiss();
+                StartActivity(new Intent(this, typeof(BestVidy)));
+            }
         }
         public void gotoVidy()
         {

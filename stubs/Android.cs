@@ -180,13 +180,13 @@ namespace Android.App
         public void SetMessage(string message) { }
         public void SetProgressStyle(ProgressDialogStyle style) { }
         public void Show() => IsShowing = true;
-        public void Hide() => IsShowing = false;
+        public void Dismiss() => IsShowing = false;
     }
 }
 
 namespace Android.Webkit
 {
-    public interface IValueCallback { }
+    public interface IValueCallback { void OnReceiveValue(Java.Lang.Object value); }
 
     public class WebViewClient : Java.Lang.Object
     {

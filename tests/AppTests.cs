@@ -84,7 +84,7 @@ public class AppTests
     }
 
     [Fact]
-    public void AnswerThatIsNotJsonLeavesTheLaunchScreenLoading()
+    public void AnswerThatIsNotJsonOpensTheNativeScreenAndASilentOneHoldsNoCaller()
     {
         var port = FreePort();
         using var server = new HttpListener();
@@ -99,9 +99,12 @@ public class AppTests
         Environment.SetEnvironmentVariable("VIDY_BACKEND_URL", $"http://127.0.0.1:{port}");
         var launch = Launcher.Launch();
         Assert.True(answered.IsCompletedSuccessfully);
-        Assert.Same(launch, Activity.Front);
-        Assert.Null(Launcher.WebViewOf(launch).Url);
-        Assert.True(ProgressDialog.Latest.IsShowing);
+        Assert.IsType<BestVidy>(Activity.Front);
+        Assert.False(ProgressDialog.Latest.IsShowing);
+        var unanswered = ((vidyPage)launch).checkforVidy();
+        Assert.False(unanswered.IsCompleted);
+        server.Stop();
+        unanswered.Wait();
     }
 
     [Fact]
