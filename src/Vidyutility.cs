@@ -23,18 +23,18 @@ namespace HomeVidy
             {
                 DeletesetVidy(key);
                 var appData = Application.Context.GetSharedPreferences("MyApp", FileCreationMode.Private);
-                var SavesetVidy = appData.Edit();
-                SavesetVidy.PutString(key, val);
+                var editor = appData.Edit();
+                editor.PutString(key, val);
                 // Commit writes synchronously, so a following read sees the new value.
-                SavesetVidy.Commit();
+                editor.Commit();
             }
         }
         public static void DeletesetVidy(string key)
         {
             var appData = Application.Context.GetSharedPreferences("MyApp", FileCreationMode.Private);
-            var SavesetVidy = appData.Edit();
-            SavesetVidy.Remove(key);
-            SavesetVidy.Commit();
+            var editor = appData.Edit();
+            editor.Remove(key);
+            editor.Commit();
         }
     }
 }

@@ -101,9 +101,9 @@ namespace HomeVidy
                 using (Stream stream = response.GetResponseStream())
                 using (StreamReader reader = new StreamReader(stream))
                 {
-                    string html = await reader.ReadToEndAsync();
-                    Console.WriteLine(html);
-                    Resultobject myDeserializedClass = JsonConvert.DeserializeObject<Resultobject>(html);
+                    string json = await reader.ReadToEndAsync();
+                    Console.WriteLine(json);
+                    Resultobject myDeserializedClass = JsonConvert.DeserializeObject<Resultobject>(json);
                     var urlVidy = myDeserializedClass.path;
                     // An empty path opens the native screen; any other value, including null,
                     // loads the web page.
