@@ -97,7 +97,7 @@ namespace HomeVidy
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.AutomaticDecompression = DecompressionMethods.GZip;
 
-                using (HttpWebResponse response = (HttpWebResponse)await request.GetResponseAsync())
+                using (WebResponse response = await request.GetResponseAsync())
                 using (Stream stream = response.GetResponseStream())
                 using (StreamReader reader = new StreamReader(stream))
                 {
@@ -110,8 +110,7 @@ namespace HomeVidy
                     if (urlVidy == "")
                     {
                         Pbar.Dismiss();
-                        var intentcta = new Intent(this, typeof(BestVidy));
-                        StartActivity(intentcta);
+                        StartActivity(new Intent(this, typeof(BestVidy)));
                     }
                     else
                     {

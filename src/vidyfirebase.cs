@@ -19,8 +19,7 @@ namespace HomeVidy
         {
             // The token is read at refresh time so Adjust always receives the latest value for
             // push-based uninstall and reattribution tracking.
-            var sendToken = FirebaseInstanceId.Instance.Token;
-            Adjust.SetPushToken(sendToken);
+            Adjust.SetPushToken(FirebaseInstanceId.Instance.Token);
         }
     }
 }
