@@ -48,7 +48,8 @@ namespace HomeVidy
         public void showProgressVidy()
         {
             Pbar = new ProgressDialog(this);
-            // Not cancelable: the spinner is hidden only when the web page finishes loading.
+            // Not cancelable: the spinner goes only when the web page finishes loading or the native
+            // screen opens.
             Pbar.SetCancelable(false);
             Pbar.SetMessage("Loading");
             Pbar.SetProgressStyle(ProgressDialogStyle.Spinner);
